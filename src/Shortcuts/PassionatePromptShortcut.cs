@@ -1,0 +1,36 @@
+using EPiServer.Core;
+using System.Globalization;
+
+namespace Talrinix.Optimizely.AIAssistant.Shortcuts;
+
+/// <summary>
+/// Tone option under Change Tone.
+/// </summary>
+public class PassionatePromptShortcut : IPromptShortcut
+{
+    public static string GetName => "❤️ Passionate";
+    /// <summary>
+    /// -120 places this between Confident at -130 and Sales at -110.
+    /// </summary>
+    public int SortOrder => -120;
+    public string Name => GetName;
+    public string ParentName => ChangeTonePromptShortcut.GetName;
+    public bool Enabled { get; set; } = true;
+    public bool EnabledInRichTextEditor { get; set; } = true;
+    public string? EmptyMessage { get; set; }
+
+    public string? GeneratePrompt(string? textContent, IContent? currentContent, CultureInfo currentCulture, 
+        string? currentProperty, bool isRichTextEditor)
+    {
+        // Null or empty input throws NoInputException.
+        if (string.IsNullOrEmpty(textContent))
+        {
+            EmptyMessage = isRichTextEditor
+                ? "Please highlight the text that you would like the AI to process"
+                : "The input field is empty";
+            throw new NoInputException(EmptyMessage);
+        }
+        // Adds the PASSIONATE task tag in front of the raw text.
+        return "#[PASSIONATE]: " + textContent;
+    }
+}

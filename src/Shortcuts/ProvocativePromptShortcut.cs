@@ -1,0 +1,36 @@
+using EPiServer.Core;
+using System.Globalization;
+
+namespace Talrinix.Optimizely.AIAssistant.Shortcuts;
+
+/// <summary>
+/// Tone option under Change Tone.
+/// </summary>
+public class ProvocativePromptShortcut : IPromptShortcut
+{
+    public static string GetName => "🌶️ Provocative";
+    /// <summary>
+    /// -90 sorts this after Formal at -100.
+    /// </summary>
+    public int SortOrder => -90;
+    public string Name => GetName;
+    public string ParentName => ChangeTonePromptShortcut.GetName;
+    public bool Enabled { get; set; } = true;
+    public bool EnabledInRichTextEditor { get; set; } = true;
+    public string? EmptyMessage { get; set; }
+
+    public string? GeneratePrompt(string? textContent, IContent? currentContent, CultureInfo currentCulture, 
+        string? currentProperty, bool isRichTextEditor)
+    {
+        // Empty input throws NoInputException.
+        if (string.IsNullOrEmpty(textContent))
+        {
+            EmptyMessage = isRichTextEditor
+                ? "Please highlight the text that you would like the AI to process"
+                : "The input field is empty";
+            throw new NoInputException(EmptyMessage);
+        }
+        // Adds the PROVOCATIVE task tag in front of the raw text.
+        return "#[PROVOCATIVE]: " + textContent;
+    }
+}
