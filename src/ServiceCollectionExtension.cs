@@ -198,6 +198,7 @@ public static class ServiceCollectionExtension
 
         // These resolvers are singletons, so any scoped or transient dependencies they take are
         // fixed at their first resolution.
+        services.AddSingleton<IAssistantInstructionsResolver, PropertyAssistantInstructionsResolver>();
         services.AddSingleton<IAssistantInstructionsResolver, InstructionStoreBasedResolver>();
         services.AddSingleton<IAssistantModelsResolver, DefaultAssistantModelResolver>();
         services.AddSingleton<IAITinyMceTemplateResolver, AITinyMceTemplateResolver>();
@@ -216,6 +217,7 @@ public static class ServiceCollectionExtension
         services.AddSingleton<IPromptShortcut, SuggestPromptShortcut>();
         services.AddSingleton<IPromptShortcut, SummarizeShortPromptShortcut>();
         services.AddSingleton<IPromptShortcut, CheckSpellingPromptShortcut>();
+        services.AddSingleton<IPromptShortcut, SummarizePromptShortcut>();
         services.AddSingleton<IPromptShortcut, SalesSumPromptShortcut>();
         services.AddSingleton<IPromptShortcut, TranslatePromptShortcut>();
         services.AddSingleton<IPromptShortcut, ShortenPromptShortcut>();

@@ -24,6 +24,9 @@ internal class HelperService
     readonly static string HtmlPattern = @"<[^>]+>";
 
     internal static readonly string DefaultApiUrl = "https://assistant-api.example";
+
+    internal const string ShortcutMissingInput = "The input field is empty";
+    internal const string ShortcutMissingInputRTE = "Please highlight the text that you would like the AI to process";
     
     internal static bool ContainsHtml(string input) => Regex.IsMatch(input, HtmlPattern);
 

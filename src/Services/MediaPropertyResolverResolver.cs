@@ -5,9 +5,11 @@
  */
 using Talrinix.Optimizely.AIAssistant.Models;
 using EPiServer.Core;
+using EPiServer.ServiceLocation;
 
 namespace Talrinix.Optimizely.AIAssistant.Services;
 
+[ServiceConfiguration(typeof(IMediaPropertyResolverResolver))]
 public class MediaPropertyResolverResolver : IMediaPropertyResolverResolver
 {
     public MediaPropertyResolverResolver()

@@ -30,7 +30,7 @@ public class CheckSpellingPromptShortcut(IContentLoader contentLoader) : IPrompt
         {
             // EmptyMessage is set before the throw so that readers of the property see the same
             // text as the exception. The rich-text editor gets its own wording.
-            EmptyMessage = isRichTextEditor ? AIHelperService.ShortcutMissingInputRTE : AIHelperService.ShortcutMissingInput;
+            EmptyMessage = isRichTextEditor ? HelperService.ShortcutMissingInputRTE : HelperService.ShortcutMissingInput;
             throw new NoInputException(EmptyMessage);
         }
 

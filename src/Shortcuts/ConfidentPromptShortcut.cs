@@ -29,7 +29,7 @@ public class ConfidentPromptShortcut : IPromptShortcut
         // the current editor. Whitespace-only text is still tagged.
         if (string.IsNullOrEmpty(textContent))
         {
-            EmptyMessage = isRichTextEditor ? AIHelperService.ShortcutMissingInputRTE : AIHelperService.ShortcutMissingInput;
+            EmptyMessage = isRichTextEditor ? HelperService.ShortcutMissingInputRTE : HelperService.ShortcutMissingInput;
             throw new NoInputException(EmptyMessage);
         }
 

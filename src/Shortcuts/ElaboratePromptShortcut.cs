@@ -27,7 +27,7 @@ public class ElaboratePromptShortcut(IContentLoader contentLoader) : IPromptShor
         // plain field, and the same text goes into NoInputException.
         if (string.IsNullOrEmpty(textContent))
         {
-            EmptyMessage = isRichTextEditor ? AIHelperService.ShortcutMissingInputRTE : AIHelperService.ShortcutMissingInput;
+            EmptyMessage = isRichTextEditor ? HelperService.ShortcutMissingInputRTE : HelperService.ShortcutMissingInput;
             throw new NoInputException(EmptyMessage);
         }
 

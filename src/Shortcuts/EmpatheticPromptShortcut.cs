@@ -28,7 +28,7 @@ public class EmpatheticPromptShortcut : IPromptShortcut
         // EmptyMessage. Any other string, even only spaces, goes through.
         if (string.IsNullOrEmpty(textContent))
         {
-            EmptyMessage = isRichTextEditor ? AIHelperService.ShortcutMissingInputRTE : AIHelperService.ShortcutMissingInput;
+            EmptyMessage = isRichTextEditor ? HelperService.ShortcutMissingInputRTE : HelperService.ShortcutMissingInput;
             throw new NoInputException(EmptyMessage);
         }
 

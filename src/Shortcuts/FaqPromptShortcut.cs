@@ -23,7 +23,7 @@ public class FaqPromptShortcut : IPromptShortcut
         // Only applicable in the rich text editor; elsewhere no AI call is made.
         if (!isRichTextEditor)
         {
-            EmptyMessage = AIHelperService.ShortcutNotApplicable;
+            EmptyMessage = HelperService.ShortcutNotApplicable;
             throw new NoInputException(EmptyMessage);
         }
 

@@ -28,7 +28,7 @@ public class FormalPromptShortcut : IPromptShortcut
         // EmptyMessage. Whitespace-only text is still tagged.
         if (string.IsNullOrEmpty(textContent))
         {
-            EmptyMessage = isRichTextEditor ? AIHelperService.ShortcutMissingInputRTE : AIHelperService.ShortcutMissingInput;
+            EmptyMessage = isRichTextEditor ? HelperService.ShortcutMissingInputRTE : HelperService.ShortcutMissingInput;
             throw new NoInputException(EmptyMessage);
         }
 

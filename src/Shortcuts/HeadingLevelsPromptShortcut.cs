@@ -27,7 +27,7 @@ public class HeadingLevelsPromptShortcut : IPromptShortcut
         // Only applicable in the rich text editor; elsewhere no AI call is made.
         if (!isRichTextEditor)
         {
-            EmptyMessage = AIHelperService.ShortcutNotApplicable;
+            EmptyMessage = HelperService.ShortcutNotApplicable;
             throw new NoInputException(EmptyMessage);
         }
 
@@ -36,7 +36,7 @@ public class HeadingLevelsPromptShortcut : IPromptShortcut
         // rich-text editor message.
         if (string.IsNullOrEmpty(textContent?.Trim()))
         {
-            EmptyMessage = isRichTextEditor ? AIHelperService.ShortcutMissingInputRTE : AIHelperService.ShortcutMissingInput;
+            EmptyMessage = isRichTextEditor ? HelperService.ShortcutMissingInputRTE : HelperService.ShortcutMissingInput;
             throw new NoInputException(EmptyMessage);
         }
 

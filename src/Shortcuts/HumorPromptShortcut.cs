@@ -29,7 +29,7 @@ public class HumorPromptShortcut : IPromptShortcut
         // text for the current editor. Whitespace-only text is not rejected.
         if (string.IsNullOrEmpty(textContent))
         {
-            EmptyMessage = isRichTextEditor ? AIHelperService.ShortcutMissingInputRTE : AIHelperService.ShortcutMissingInput;
+            EmptyMessage = isRichTextEditor ? HelperService.ShortcutMissingInputRTE : HelperService.ShortcutMissingInput;
             throw new NoInputException(EmptyMessage);
         }
 
