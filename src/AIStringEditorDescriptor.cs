@@ -9,9 +9,8 @@ using EPiServer.Shell.ObjectEditing.EditorDescriptors;
 namespace Talrinix.Optimizely.AIAssistant;
 
 /// <summary>
-/// Applies only to string properties carrying the "ai-textarea" UI hint.
+/// Not registered for a UI hint: AIStringTextAreaEditorDescriptor owns the "ai-textarea" slot.
 /// </summary>
-[EditorDescriptorRegistration(TargetType = typeof(string), UIHint = "ai-textarea")]
 public class AIStringEditorDescriptor : StringEditorDescriptor
 {
 	public override void ModifyMetadata(ExtendedMetadata metadata, IEnumerable<Attribute> attributes)
@@ -20,7 +19,7 @@ public class AIStringEditorDescriptor : StringEditorDescriptor
 		// call.
 		var allAttributes = attributes.ToList();
 
-		if (EditorDescriptorHelper.ModifyMetadata(ServiceLocator.Current.GetInstance<IAssistantSettings>(), metadata, allAttributes))
+		if (EditorDescriptorHelper.ModifyMetadata(ServiceLocator.Current.GetInstance<IAssistantSettings>(), metadata, allAttributes, ServiceLocator.Current.GetInstance<Microsoft.Extensions.Configuration.IConfiguration>()))
 		{
 			ClientEditingClass = "aiassistant/editors/AiValidationTextarea";
 		}

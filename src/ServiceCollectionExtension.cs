@@ -158,8 +158,6 @@ public static class ServiceCollectionExtension
         // Singletons share one instance for the life of the application, so any state they hold is
         // shared across all requests.
         services.AddSingleton<TokenService>();
-        services.AddSingleton<WebService>();
-        services.AddSingleton<TranslationService>();
         services.AddSingleton<AIAssistantService>();
         services.AddSingleton<ImageAnalyzerService>();
         services.AddSingleton<ISeoFieldResolver, SeoFieldResolver>();

@@ -27,6 +27,19 @@ internal class HelperService
 
     internal const string ShortcutMissingInput = "The input field is empty";
     internal const string ShortcutMissingInputRTE = "Please highlight the text that you would like the AI to process";
+    internal const string ShortcutNotApplicable = "This shortcut can only be used in the rich text editor";
+
+    /// <summary>
+    /// True when the current site is listed in the DisabledSites option.
+    /// </summary>
+    internal static bool IsSiteDisabled(AIAssistantOptions options) =>
+        options.DisabledSites?.Contains(SiteDefinition.Current?.Name, StringComparer.OrdinalIgnoreCase) == true;
+
+    /// <summary>
+    /// The current site's URL, or the first named host for the culture when the site has none.
+    /// </summary>
+    internal static string GetCurrentSiteWithFallback(System.Globalization.CultureInfo currentCulture) =>
+        SiteDefinition.Current?.SiteUrl?.ToString() ?? GetSites(currentCulture).FirstOrDefault()?.Url;
     
     internal static bool ContainsHtml(string input) => Regex.IsMatch(input, HtmlPattern);
 

@@ -47,7 +47,7 @@ namespace Talrinix.Optimizely.AIAssistant.Services
             {
                 Text = text,
                 CorrelationId = correlationId,
-                ClientKey = options.ApiKey,
+                Clientkey = options.ApiKey,
                 ClientKeyImage = options.ApiKeyImage,
                 ServiceUrlImage = options.ServiceUrlImage,
                 ProviderName = providerName ?? options.ImageProviderName ?? options.ProviderName,
@@ -105,7 +105,7 @@ namespace Talrinix.Optimizely.AIAssistant.Services
                 Prompt = prompt,
                 Action = action,
                 CorrelationId = correlationId,
-                ClientKey = options.ApiKey,
+                Clientkey = options.ApiKey,
                 ClientKeyImage = options.ApiKeyImage,
                 ProviderName = providerName ?? options.ImageProviderName ?? options.ProviderName,
                 ServiceUrl = options.ServiceUrl,

@@ -27,9 +27,8 @@ public class FaqPromptShortcut : IPromptShortcut
             throw new NoInputException(EmptyMessage);
         }
 
-        // Casts the page to IContentData and passes it to HelperService, which returns the page
-        // data as a string. The result is held in a local variable.
-        var currentContentJson = HelperService.GetContentFromObject((IContentData)currentContent);
+        // HelperService returns the page data as a string. The result is held in a local variable.
+        var currentContentJson = HelperService.GetContentFromObject(currentContent);
         // The string is verbatim and interpolated but contains no {…} holes, so "::this::" and all
         // the numbered instructions reach the caller exactly as written.
         var promptInput =

@@ -23,6 +23,7 @@ public class PromptShortcut : IPromptShortcut, IJavascriptPromptShortcut
     /// The client looks up "prompt" by name, so changing it breaks that lookup.
     /// </summary>
     public string Javascript => "prompt"; // Show a popup to enter additional instructions.
+    public bool OpenResult => false;
 
     public string? GeneratePrompt(string? textContent, IContent? currentContent, CultureInfo currentCulture, 
         string? currentProperty, bool isRichTextEditor)

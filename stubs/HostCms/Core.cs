@@ -65,6 +65,7 @@ namespace EPiServer.Core
         public virtual object Value { get; set; }
         public Type PropertyValueType { get; set; } = typeof(object);
         public bool IsNull => Value is null;
+        public string TranslateDisplayName() => Name;
         public override string ToString() => Value?.ToString() ?? string.Empty;
     }
 
@@ -337,6 +338,12 @@ namespace EPiServer.Security
             if (Count == 0) return true;
             return this.Any(e => (e.Key == "Everyone" || (principal?.IsInRole(e.Key) ?? false)) && (e.Value & access) == access);
         }
+    }
+
+    /// <summary>The principal of the current request.</summary>
+    public static class PrincipalAccessor
+    {
+        public static IPrincipal Current => PrincipalInfo.CurrentPrincipal;
     }
 
     public static class PrincipalInfo

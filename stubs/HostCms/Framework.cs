@@ -78,6 +78,7 @@ namespace EPiServer.Logging
         public static void Debug(this ILogger logger, string message) => logger.Log(Level.Debug, message);
         public static void Information(this ILogger logger, string message) => logger.Log(Level.Information, message);
         public static void Warning(this ILogger logger, string message) => logger.Log(Level.Warning, message);
+        public static void Warning(this ILogger logger, string message, Exception exception) => logger.Log(Level.Warning, message, exception);
         public static void Error(this ILogger logger, string message) => logger.Log(Level.Error, message);
         public static void Error(this ILogger logger, string message, Exception exception) => logger.Log(Level.Error, message, exception);
         public static void Critical(this ILogger logger, string message, Exception exception = null) => logger.Log(Level.Critical, message, exception);

@@ -31,11 +31,6 @@ namespace EPiServer.Shell
             ProtectedRootPath + moduleName + "/" + path;
     }
 
-    public class UIPathResolver
-    {
-        public virtual string CombineWithUI(string path) => EPiServer.Shell.Paths.ProtectedRootPath + "CMS/" + path;
-        public virtual string CombineWithUIRelativeOrAbsolute(string path) => CombineWithUI(path);
-    }
 }
 
 namespace EPiServer.Shell.ObjectEditing
@@ -168,5 +163,14 @@ namespace EPiServer.Web
     {
         int SortOrder { get; }
         IDictionary<string, QuickNavigatorMenuItem> GetMenuItems(ContentReference currentContent);
+    }
+}
+
+namespace EPiServer.Web
+{
+    public class UIPathResolver
+    {
+        public virtual string CombineWithUI(string path) => EPiServer.Shell.Paths.ProtectedRootPath + "CMS/" + path;
+        public virtual string CombineWithUIRelativeOrAbsolute(string path) => CombineWithUI(path);
     }
 }

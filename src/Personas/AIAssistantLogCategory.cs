@@ -1,0 +1,6 @@
+namespace Talrinix.Optimizely.AIAssistant.Personas;
+
+/// <summary>Log category for the persona and tone shortcuts.</summary>
+public class AIAssistantLogCategory
+{
+}
