@@ -11,7 +11,7 @@ namespace Talrinix.Optimizely.AIAssistant.Services;
 /// Runs one scan: lists the root page and its descendants, checks each page's SEO fields and
 /// reports progress to the job owner on the progress hub.
 /// </summary>
-public sealed class SeoScanService(IContentLoader contentLoader, SeoContentService seoContentService, ISeoFieldResolver seoFieldResolver, IHubContext<ProgressHub> hub)
+public sealed class SeoScanService(IContentLoader contentLoader, SeoContentService seoContentService, ISeoScanJobStore jobStore, IHubContext<ProgressHub> hub)
 {
     public async Task RunAsync(SeoScanJob job, CancellationToken stoppingToken)
     {
@@ -86,19 +86,12 @@ public sealed class SeoScanService(IContentLoader contentLoader, SeoContentServi
             Path = details.Path,
             PublicationStatus = details.PublicationStatus,
             ReviewState = details.ReviewState,
-            Findings = seoContentService.GetFindings(page, seoFieldResolver.Resolve(page.GetOriginalType()))
+            Findings = details.Findings
         };
     }
 
-    private Task ReportAsync(SeoScanJob job)
-    {
-        SeoScanJobSnapshot snapshot;
-        lock (job.SyncRoot)
-        {
-            snapshot = new SeoScanJobSnapshot(job.JobId, job.Status.ToString().ToLowerInvariant(), job.Processed, job.Total, job.Results.Count, job.Error);
-        }
-        return hub.Clients.User(job.Owner).SendAsync("seoScanProgress", snapshot);
-    }
+    private Task ReportAsync(SeoScanJob job) =>
+        hub.Clients.User(job.Owner).SendAsync("seoScanProgress", jobStore.GetSnapshot(job));
 }
 
 /// <summary>
