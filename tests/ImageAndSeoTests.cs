@@ -2,7 +2,10 @@ using System.Net;
 using System.Text.Json;
 using EPiServer;
 using EPiServer.Core;
+using Microsoft.AspNetCore.SignalR;
 using Microsoft.AspNetCore.SignalR.Client;
+using Talrinix.Optimizely.AIAssistant.Hub;
+using Talrinix.Optimizely.AIAssistant.Services;
 using static Talrinix.Optimizely.AIAssistant.Tests.HostFixture;
 
 namespace Talrinix.Optimizely.AIAssistant.Tests;
@@ -73,6 +76,32 @@ public class ImageAndSeoTests(HostFixture host)
         Assert.False(cancel.GetProperty("cancelled").GetBoolean());
         Assert.Equal(HttpStatusCode.Forbidden, (await host.Client("other", "SeoManagers").GetAsync($"{Seo}/jobs/{jobId}")).StatusCode);
         await hub.DisposeAsync();
+
+        // A cancel confirmed while the last page is reported keeps the job cancelled.
+        var store = new CancelOnLastPage(host.Factory.Services.GetRequiredService<ISeoScanJobStore>());
+        var raced = store.CreateOrReuse("scanner", null, new SeoScanScope { Language = "en", RootContentId = ContentReference.StartPage.ID });
+        var services = host.Factory.Services;
+        await new SeoScanService(Loader, services.GetRequiredService<SeoContentService>(), store, services.GetRequiredService<IHubContext<ProgressHub>>()).RunAsync(raced, default);
+        Assert.True(store.Cancelled);
+        Assert.Equal(SeoScanJobStatus.Cancelled, raced.Status);
+    }
+
+    private sealed class CancelOnLastPage(ISeoScanJobStore inner) : ISeoScanJobStore
+    {
+        public bool Cancelled { get; private set; }
+        public SeoScanJob CreateOrReuse(string owner, string requestId, SeoScanScope scope) => inner.CreateOrReuse(owner, requestId, scope);
+        public bool TryGet(string jobId, out SeoScanJob job) => inner.TryGet(jobId, out job);
+        public SeoScanResultPage GetResults(SeoScanJob job, int cursor, int limit) => inner.GetResults(job, cursor, limit);
+        public bool TryCancel(SeoScanJob job) => inner.TryCancel(job);
+
+        public SeoScanJobSnapshot GetSnapshot(SeoScanJob job)
+        {
+            if (job.Total > 0 && job.Processed == job.Total && !Cancelled)
+            {
+                Cancelled = TryCancel(job);
+            }
+            return inner.GetSnapshot(job);
+        }
     }
 
     [Fact]

@@ -48,7 +48,10 @@ public sealed class SeoScanService(IContentLoader contentLoader, SeoContentServi
             }
             lock (job.SyncRoot)
             {
-                job.Status = SeoScanJobStatus.Completed;
+                if (job.Status == SeoScanJobStatus.Running)
+                {
+                    job.Status = SeoScanJobStatus.Completed;
+                }
             }
         }
         catch (OperationCanceledException)
