@@ -33,6 +33,13 @@ public class AssistantTests(HostFixture host)
 
         var placeholder = await PostJson(client, "/Api/Suggest", new { text = "Make ::Heading:: catchy", prompt = "#rewrite", lang = "en", contentId = AboutId.ToString(), propName = "Teaser" });
         Assert.Equal("rewrite: Make \"About the Example team\" catchy", placeholder.GetProperty("text").GetString());
+
+        var solarId = host.Factory.Services.GetRequiredService<IContentLoader>().GetChildren<IContent>(ContentReference.StartPage).First(c => c.Name == "Solar panels").ContentLink.ID;
+        var page = await PostJson(client, "/Api/Suggest", new { text = $"Summarize ::this:: and ::{solarId}::", prompt = "#rewrite", lang = "en", contentId = AboutId.ToString(), propName = "Teaser" });
+        var sent = page.GetProperty("text").GetString();
+        Assert.Contains("{\"Property\":\"Heading\",\"Value\":\"About the Example team\"}", sent);
+        Assert.Contains("{\"Property\":\"Main body\",\"Value\":\"\\u003Cp\\u003EWe are a small team", sent);
+        Assert.Contains("{\"Property\":\"Heading\",\"Value\":\"Solar panels for your roof\"}", sent);
     }
 
     [Fact]

@@ -2,6 +2,7 @@
  * Seeds the example host's site into the host CMS stand-in: a start page and pages in English and
  * Swedish, some without SEO title or description, and an image.
  */
+using System.ComponentModel.DataAnnotations;
 using System.Globalization;
 using EPiServer;
 using EPiServer.Core;
@@ -15,8 +16,12 @@ namespace ExampleHost;
 
 public class SitePage : PageData
 {
+    [Display(Name = "Heading")]
+    [AIUseToAnalyzeContent]
     public virtual string Heading { get; set; }
     public virtual string Teaser { get; set; }
+    [Display(Name = "Main body")]
+    [AIUseToAnalyzeContent]
     public virtual XhtmlString MainBody { get; set; }
     public virtual string MetaTitle { get; set; }
     public virtual string MetaDescription { get; set; }
