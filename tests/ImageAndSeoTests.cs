@@ -81,9 +81,16 @@ public class ImageAndSeoTests(HostFixture host)
         var store = new CancelOnLastPage(host.Factory.Services.GetRequiredService<ISeoScanJobStore>());
         var raced = store.CreateOrReuse("scanner", null, new SeoScanScope { Language = "en", RootContentId = ContentReference.StartPage.ID });
         var services = host.Factory.Services;
-        await new SeoScanService(Loader, services.GetRequiredService<SeoContentService>(), store, services.GetRequiredService<IHubContext<ProgressHub>>()).RunAsync(raced, default);
+        var scanner = new SeoScanService(Loader, services.GetRequiredService<SeoContentService>(), store, services.GetRequiredService<IHubContext<ProgressHub>>());
+        await scanner.RunAsync(raced, default);
         Assert.True(store.Cancelled);
         Assert.Equal(SeoScanJobStatus.Cancelled, raced.Status);
+
+        // A page type filter lists only pages of that type.
+        var filtered = store.CreateOrReuse("scanner", null, new SeoScanScope { Language = "en", RootContentId = ContentReference.StartPage.ID, PageTypeId = 999 });
+        await scanner.RunAsync(filtered, default);
+        Assert.True(filtered.Total > 0);
+        Assert.Empty(filtered.Results);
     }
 
     private sealed class CancelOnLastPage(ISeoScanJobStore inner) : ISeoScanJobStore

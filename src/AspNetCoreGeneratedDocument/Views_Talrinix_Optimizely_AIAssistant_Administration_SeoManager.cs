@@ -872,10 +872,10 @@ WriteAttributeValue("", 24351, CacheVersionHelper.GetVersionQuery(), 24351, 37, 
 #line hidden
 #nullable disable
             EndWriteAttribute();
-            // The SignalR client is loaded from a public CDN as a classic script, which runs as
-            // soon as it is parsed. The page module after it is deferred, so SignalR is already
+            // The SignalR client ships with the add-on and is loaded as a classic script, which runs
+            // as soon as it is parsed. The page module after it is deferred, so SignalR is already
             // loaded when that module runs.
-            WriteLiteral(" />\r\n<script src=\"https://cdnjs.cloudflare.com/ajax/libs/microsoft-signalr/8.0.7/signalr.min.js\"></script>\r\n");
+            WriteLiteral(" />\r\n<script src=\"" + Paths.ToClientResource("Talrinix.Optimizely.AIAssistant", "ClientResources/administration/signalr.min.js") + "\"></script>\r\n");
             // Script element with no child content. The tag helper receives its type and src.
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("script", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "58099c1b40a4aae81f5347f8b6e9ddb22a68b0bbad1e71fa7820115204fb3fb451525", async() => {
             }

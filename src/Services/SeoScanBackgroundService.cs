@@ -75,6 +75,7 @@ public sealed class SeoScanService(IContentLoader contentLoader, SeoContentServi
     private SeoScanResultItem? ScanPage(SeoScanJob job, ContentReference link)
     {
         if (!seoContentService.TryGetPage(link, job.Scope.Language, out var page) ||
+            (job.Scope.PageTypeId is int pageType && page.ContentTypeID != pageType) ||
             (job.RequestingUser != null && !SeoContentService.HasAccess(page, job.RequestingUser, AccessLevel.Read)))
         {
             return null;

@@ -19,6 +19,8 @@ public sealed class SeoScanScope
     public string? SiteId { get; set; }
     public string Language { get; set; } = string.Empty;
     public int RootContentId { get; set; }
+    /// <summary>When set, only pages of this page type are listed.</summary>
+    public int? PageTypeId { get; set; }
 }
 
 public sealed class SeoScanStartRequest

@@ -62,14 +62,27 @@ var app = builder.Build();
 ServiceLocator.SetServiceProvider(app.Services);
 EPiServer.Logging.LogManager.LoggerFactory = app.Services.GetRequiredService<ILoggerFactory>();
 new InitializationEngine().Initialize(addOn);
-SiteSeed.Seed(app.Services, app.Configuration["SiteUrl"] ?? "http://localhost:5000/");
+SiteSeed.Seed(app.Services, app.Configuration["SiteUrl"] ?? "http://localhost:5000/", app.Configuration.GetValue("ExampleNewsPages", 0));
 
+app.UseProtectedModuleFiles();
+app.UseRouting();
 app.UseAuthentication();
 app.UseAuthorization();
 app.MapControllers();
 app.MapControllerRoute("default", "{controller}/{action}/{id?}");
 app.MapAIAssistantHub();
+app.MapGet("/example-sign-in", (HttpContext context, string user, string roles, string returnUrl) =>
+{
+    context.Response.Cookies.Append("X-Test-User", user);
+    context.Response.Cookies.Append("X-Test-Roles", roles ?? "");
+    return Results.Redirect(returnUrl ?? "/EPiServer/talrinix.optimizely.aiassistant/admin/editortools");
+});
 app.AddImageAnalyzer();
+// The site's own pages, as a plain page template renders them (the SEO manager previews and checks them).
+app.MapFallback((HttpContext context, UrlResolver urls) =>
+    urls.Route(new UrlBuilder(context.Request.Path), new RouteArguments())?.Content is SitePage page
+        ? Results.Content(page.Render(), "text/html")
+        : Results.NotFound());
 app.Run();
 
 public partial class Program { }

@@ -27,6 +27,13 @@ public class SitePage : PageData
     public virtual string MetaDescription { get; set; }
     public virtual string MetaKeywords { get; set; }
     public virtual string AssistantInstructions { get; set; }
+
+    public string Render()
+    {
+        static string Encode(string text) => System.Net.WebUtility.HtmlEncode(text ?? "");
+        return $"<!DOCTYPE html><html lang=\"{Language?.Name}\"><head><meta charset=\"utf-8\"><title>{Encode(MetaTitle ?? Name)}</title>" +
+            $"<meta name=\"description\" content=\"{Encode(MetaDescription)}\"></head><body><main><h1>{Encode(Heading)}</h1><p>{Encode(Teaser)}</p>{MainBody}</main></body></html>";
+    }
 }
 
 public class ImageFile : ImageData
@@ -39,7 +46,7 @@ public class ImageFile : ImageData
 
 public static class SiteSeed
 {
-    public static void Seed(IServiceProvider services, string siteUrl)
+    public static void Seed(IServiceProvider services, string siteUrl, int newsPages = 0)
     {
         var repository = services.GetRequiredService<IContentRepository>();
         var languages = (InMemoryLanguageBranchRepository)services.GetRequiredService<ILanguageBranchRepository>();
@@ -89,6 +96,15 @@ public static class SiteSeed
             p.Name = "Solar panels"; p.URLSegment = "solar-panels"; p.Heading = "Solar panels for your roof";
             p.MetaTitle = "Solar"; p.MainBody = new XhtmlString("<p>Solar panels turn sunlight into power. They pay back in about ten years.</p>");
         });
+        // Optional generated news pages (setting ExampleNewsPages), for trying long scans and large selections.
+        if (newsPages > 0)
+        {
+            var news = Save<SitePage>(start, en, p => { p.Name = "News"; p.URLSegment = "news"; p.Heading = "News"; });
+            for (var i = 1; i <= newsPages; i++)
+            {
+                Save<SitePage>(news, en, p => { p.Name = $"News item {i}"; p.URLSegment = $"news-{i}"; p.Heading = $"News item {i}"; });
+            }
+        }
         Translate(start, sv, p => { p.Name = "Hem"; p.Heading = "Välkommen till exempelsajten"; p.MetaTitle = "Exempelsajten"; });
         Translate(about, sv, p => { p.Name = "Om oss"; p.Heading = "Om exempelteamet"; p.MainBody = new XhtmlString("<p>Vi är ett litet team av byggare och skribenter.</p>"); });
 

@@ -1,6 +1,11 @@
 // Stand-in for the host CMS editing shell: protected modules, client resource paths, editor
 // descriptors and their metadata, the TinyMCE settings and the quick-navigator menu.
 using System.Reflection;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.FileProviders;
+using Microsoft.Extensions.Options;
 using EPiServer.Core;
 using EPiServer.Shell.ObjectEditing.EditorDescriptors;
 
@@ -16,6 +21,38 @@ namespace EPiServer.Shell.Modules
     {
         public string RootPath { get; set; } = "~/EPiServer/";
         public IList<ModuleDetails> Items { get; } = new List<ModuleDetails>();
+    }
+
+    /// <summary>
+    /// Serves each protected module's files from modules/_protected/{Name}/ in the application folder
+    /// at {RootPath}{Name}/, with or without a version segment before ClientResources.
+    /// </summary>
+    public static class ProtectedModuleFiles
+    {
+        public static IApplicationBuilder UseProtectedModuleFiles(this IApplicationBuilder app)
+        {
+            var options = app.ApplicationServices.GetRequiredService<IOptions<ProtectedModuleOptions>>().Value;
+            foreach (var module in options.Items)
+            {
+                var folder = Path.Combine(AppContext.BaseDirectory, "modules", "_protected", module.Name);
+                var prefix = new PathString(options.RootPath.Replace("~/", "/") + module.Name);
+                if (!Directory.Exists(folder))
+                {
+                    continue;
+                }
+                app.Use((context, next) =>
+                {
+                    var segments = context.Request.Path.StartsWithSegments(prefix, out var rest) ? rest.Value.Split('/', 3) : [];
+                    if (segments.Length == 3 && segments[2].StartsWith("ClientResources/", StringComparison.OrdinalIgnoreCase))
+                    {
+                        context.Request.Path = prefix.Add("/" + segments[2]);
+                    }
+                    return next(context);
+                });
+                app.UseStaticFiles(new StaticFileOptions { RequestPath = prefix, FileProvider = new PhysicalFileProvider(folder) });
+            }
+            return app;
+        }
     }
 }
 
