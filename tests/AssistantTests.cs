@@ -87,6 +87,17 @@ public class AssistantTests(HostFixture host)
     }
 
     [Fact]
+    public async Task String_property_editor_is_the_assistant_widget_with_a_served_icon()
+    {
+        var about = host.Factory.Services.GetRequiredService<IContentLoader>().Get<IContent>(new ContentReference(AboutId));
+        EPiServer.Security.PrincipalInfo.CurrentPrincipal = new ClaimsPrincipal(new ClaimsIdentity([new Claim(ClaimTypes.Role, "WebEditors")], "test"));
+        var metadata = host.Factory.Services.GetRequiredService<EPiServer.Shell.ObjectEditing.MetadataHandlerRegistry>().CreateMetadata(about, "Teaser");
+        Assert.Equal("aiassistant/editors/AiValidationTextarea", metadata.ClientEditingClass);
+        var icon = await host.Client().GetAsync((string)metadata.EditorConfiguration["pluginiconpath"]);
+        Assert.Equal("image/x-icon", icon.EnsureSuccessStatusCode().Content.Headers.ContentType?.MediaType);
+    }
+
+    [Fact]
     public void Quick_navigator_links_to_the_seo_manager_only_for_its_users()
     {
         using var scope = host.Factory.Services.CreateScope();

@@ -61,10 +61,12 @@ services.AddControllersWithViews().AddApplicationPart(addOn)
 var app = builder.Build();
 ServiceLocator.SetServiceProvider(app.Services);
 EPiServer.Logging.LogManager.LoggerFactory = app.Services.GetRequiredService<ILoggerFactory>();
+app.Services.GetRequiredService<MetadataHandlerRegistry>().RegisterAssembly(addOn);
 new InitializationEngine().Initialize(addOn);
 SiteSeed.Seed(app.Services, app.Configuration["SiteUrl"] ?? "http://localhost:5000/", app.Configuration.GetValue("ExampleNewsPages", 0));
 
 app.UseProtectedModuleFiles();
+app.MapTinyMceExample();
 app.UseRouting();
 app.UseAuthentication();
 app.UseAuthorization();

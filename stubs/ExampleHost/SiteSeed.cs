@@ -19,6 +19,7 @@ public class SitePage : PageData
     [Display(Name = "Heading")]
     [AIUseToAnalyzeContent]
     public virtual string Heading { get; set; }
+    [UIHint(AIHint.Textarea)]
     public virtual string Teaser { get; set; }
     [Display(Name = "Main body")]
     [AIUseToAnalyzeContent]
