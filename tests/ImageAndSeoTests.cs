@@ -78,9 +78,9 @@ public class ImageAndSeoTests(HostFixture host)
         await hub.DisposeAsync();
 
         // A cancel confirmed while the last page is reported keeps the job cancelled.
-        var store = new CancelOnLastPage(host.Factory.Services.GetRequiredService<ISeoScanJobStore>());
-        var raced = store.CreateOrReuse("scanner", null, new SeoScanScope { Language = "en", RootContentId = ContentReference.StartPage.ID });
         var services = host.Factory.Services;
+        var store = new CancelOnLastPage(services.GetRequiredService<ISeoScanJobStore>());
+        var raced = store.CreateOrReuse("scanner", null, new SeoScanScope { Language = "en", RootContentId = ContentReference.StartPage.ID });
         var scanner = new SeoScanService(Loader, services.GetRequiredService<SeoContentService>(), store, services.GetRequiredService<IHubContext<ProgressHub>>());
         await scanner.RunAsync(raced, default);
         Assert.True(store.Cancelled);

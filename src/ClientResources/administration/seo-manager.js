@@ -7,7 +7,7 @@ const $ = id => document.getElementById(id);
 const show = (element, visible) => { if (element) element.hidden = !visible; };
 const fieldElements = [...document.querySelectorAll("[data-seo-field]")];
 const wcagPanel = $("seo-wcag-panel");
-const state = { options: null, tree: [], subtree: null, jobId: null, poll: null, cursors: [0], next: null, rows: [], index: -1, page: null, stopList: false };
+const state = { options: null, hub: null, tree: [], subtree: null, jobId: null, poll: null, cursors: [0], next: null, rows: [], index: -1, page: null, stopList: false };
 
 async function call(path, method = "GET", body) {
     const response = await fetch(api + path, {
@@ -110,9 +110,9 @@ function toggleSubtreeMenu(open) {
 
 function connectHub(path) {
     if (!window.signalR || !path) return;
-    const hub = new signalR.HubConnectionBuilder().withUrl(path).withAutomaticReconnect().build();
-    hub.on("seoScanProgress", onProgress);
-    hub.start().catch(() => { /* the job poll below keeps the page current */ });
+    state.hub = new signalR.HubConnectionBuilder().withUrl(path).withAutomaticReconnect().build();
+    state.hub.on("seoScanProgress", onProgress);
+    state.hub.start().catch(() => { /* without the hub, findPages polls the job */ });
 }
 
 async function findPages() {
@@ -134,8 +134,11 @@ async function findPages() {
         showState("seo-results-state");
         show($("seo-stop-scan"), true);
         $("seo-results-subtitle").textContent = "Scan queued…";
+        // One read catches a scan that ended before its id was known; polling only stands in for the hub.
+        const poll = () => call(`/jobs/${job.jobId}`).then(onProgress).catch(() => {});
+        poll();
         clearInterval(state.poll);
-        state.poll = setInterval(() => call(`/jobs/${job.jobId}`).then(onProgress).catch(() => {}), 2000);
+        if (state.hub?.state !== "Connected") state.poll = setInterval(poll, 2000);
     } catch (error) {
         showError($("seo-view-page-error"), error);
     } finally {
@@ -411,7 +414,11 @@ function loadFrame(frame, url) {
     });
 }
 
-async function runAxe(frame) {
+const loadIgnoredRules = async () => (await call("/wcag/ignored-rules")) || { rules: [], revision: "empty" };
+const issueCount = violations => violations.reduce((sum, v) => sum + v.nodes.length, 0);
+
+/** Runs axe in the frame's page and returns its violations, less the ignored rules for that page. */
+async function runAxe(frame, page, rules) {
     const win = frame.contentWindow;
     if (!win.axe) {
         await new Promise((resolve, reject) => {
@@ -427,11 +434,10 @@ async function runAxe(frame) {
     const results = await win.axe.run(settings.context || win.document, settings.runOptions || {
         runOnly: { type: "tag", values: ["wcag2a", "wcag2aa", "wcag21a", "wcag21aa", "wcag22aa"] }
     });
-    const ignored = (await call("/wcag/ignored-rules")) || { rules: [], revision: "empty" };
-    return { ignored, violations: results.violations.map(v => ({ ...v, nodes: v.nodes.filter(n => !isIgnored(ignored.rules, v, n)) })).filter(v => v.nodes.length) };
+    return results.violations.map(v => ({ ...v, nodes: v.nodes.filter(n => !isIgnored(rules, v, n, page)) })).filter(v => v.nodes.length);
 }
 
-function isIgnored(rules, violation, node, page = state.page) {
+function isIgnored(rules, violation, node, page) {
     return rules.some(rule => rule.ruleId === violation.id && (
         rule.scope === "manual" ||
         (rule.scope === "pageType" && rule.contentTypeId === page?.contentTypeId) ||
@@ -445,8 +451,8 @@ async function runWcag() {
     try {
         const frame = $("seo-review-preview");
         if (frame.contentDocument?.readyState !== "complete") await loadFrame(frame, state.page.previewUrl);
-        const { ignored, violations } = await runAxe(frame);
-        renderWcag(violations, ignored);
+        const ignored = await loadIgnoredRules();
+        renderWcag(await runAxe(frame, state.page, ignored.rules), ignored);
         $("seo-wcag-mark-reviewed").hidden = false;
         $("seo-wcag-mark-reviewed").disabled = false;
     } catch (error) {
@@ -457,7 +463,7 @@ async function runWcag() {
 }
 
 function renderWcag(violations, ignored) {
-    const count = violations.reduce((sum, v) => sum + v.nodes.length, 0);
+    const count = issueCount(violations);
     $("seo-wcag-status-text").textContent = count ? `${count} accessibility issues found` : "No accessibility issues found";
     $("seo-wcag-status-icon").textContent = count ? "!" : "✓";
     show($("seo-wcag-status-icon"), true);
@@ -499,6 +505,13 @@ async function ignoreFinding(ignored, violation, node, item) {
 }
 
 async function checkList() {
+    let rules;
+    try {
+        ({ rules } = await loadIgnoredRules());
+    } catch (error) {
+        $("seo-wcag-list-progress").textContent = error.message;
+        return;
+    }
     state.stopList = false;
     show($("seo-wcag-list-stop"), true);
     $("seo-wcag-list-run").disabled = true;
@@ -513,10 +526,7 @@ async function checkList() {
         try {
             const page = await call(`/pages/${rows[i].contentGuid}?language=${encodeURIComponent(rows[i].language)}`);
             await loadFrame(frame, page.previewUrl);
-            const saved = state.page;
-            state.page = page;
-            const { violations } = await runAxe(frame).finally(() => state.page = saved);
-            const count = violations.reduce((sum, v) => sum + v.nodes.length, 0);
+            const count = issueCount(await runAxe(frame, page, rules));
             cell?.append(element("br"), element("small", `Accessibility: ${count ? count + " issues" : "no issues"}`));
         } catch (error) {
             cell?.append(element("br"), element("small", error.message));
