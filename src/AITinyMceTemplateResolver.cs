@@ -83,9 +83,9 @@ public class AITinyMceTemplateResolver : IAITinyMceTemplateResolver
                 altText = alttextProp3;
             }
             // The query string is appended as is; a querystringString of "?width=100" gives
-            // "/img.png?width=100".
+            // "/img.png?width=100". Both attributes are HTML-encoded.
             var imageUrl = _urlResolver.GetUrl(mediaContent.ContentLink) + querystringString;
-            return $"<img src=\"{imageUrl}\"{widthString} class=\"ai-img\" alt=\"{altText}\"/>";
+            return $"<img src=\"{System.Net.WebUtility.HtmlEncode(imageUrl)}\"{widthString} class=\"ai-img\" alt=\"{System.Net.WebUtility.HtmlEncode(altText)}\"/>";
         }
 
         // Reached for media that is not ImageData, for example a document.

@@ -17,9 +17,9 @@ using Microsoft.Extensions.Configuration;
 namespace Talrinix.Optimizely.AIAssistant;
 
 /// <summary>
-/// Proxies editor requests to the remote AI service. The HttpClient is per controller instance and
-/// its base address comes from configuration, falling back to HelperService.DefaultApiUrl when the
-/// setting is missing or empty.
+/// Proxies editor requests to the remote AI service. The HttpClient is per controller instance, over
+/// HelperService's shared handler, and its base address comes from configuration, falling back to
+/// HelperService.DefaultApiUrl when the setting is missing or empty.
 /// </summary>
 public class ApiController : Controller
 {
@@ -42,7 +42,7 @@ public class ApiController : Controller
         this.instructionsResolver = instructionsResolver;
         var apiUrl = configuration["Talrinix:AIAssistant:ApiUrl"];
         if (string.IsNullOrEmpty(apiUrl)) apiUrl = HelperService.DefaultApiUrl;
-        client = new() { BaseAddress = new(apiUrl!) };
+        client = new(HelperService.SharedHandler, false) { BaseAddress = new(apiUrl!) };
     }
 
     public async Task<ContentResult> Index()
@@ -368,7 +368,7 @@ public class ApiController : Controller
     {
         foreach (var resolver in resolvers)
         {
-            var contentValue = resolver.ReplacePlaceholder(placeholder, value, currentContent, currentCulture, currentPropname, text, false);
+            var contentValue = resolver.ReplacePlaceholder(placeholder, value, currentContent, currentCulture, currentPropname, text, IsHtml);
             if (!string.IsNullOrEmpty(contentValue))
             {
                 return new(placeholder, contentValue);

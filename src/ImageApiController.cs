@@ -56,7 +56,7 @@ namespace Talrinix.Optimizely.AIAssistant
                 baseAdress = HelperService.DefaultApiUrl;
             }
 
-            client = new HttpClient { BaseAddress = new Uri(baseAdress) };
+            client = new HttpClient(HelperService.SharedHandler, false) { BaseAddress = new Uri(baseAdress) };
         }
 
         /// <summary>
@@ -331,9 +331,16 @@ namespace Talrinix.Optimizely.AIAssistant
                 }   
             }
 
-            var httpRequest = new HttpRequestMessage(HttpMethod.Get, url);
-            var client = new HttpClient();
-            var response = await client.SendAsync(httpRequest);
+            // Only images on this site or at the AI service are fetched.
+            var host = new Uri(url).Authority;
+            if (host != this.client.BaseAddress!.Authority && host != EPiServer.Web.SiteDefinition.Current.SiteUrl.Authority && host != httpContextAccessor?.HttpContext?.Request.Host.Value)
+            {
+                throw new Exception("Could not download image");
+            }
+
+            using var httpRequest = new HttpRequestMessage(HttpMethod.Get, url);
+            var client = new HttpClient(HelperService.SharedHandler, false);
+            using var response = await client.SendAsync(httpRequest);
             if (!response.IsSuccessStatusCode)
             {
                 throw new Exception("Could not download image");
@@ -350,7 +357,7 @@ namespace Talrinix.Optimizely.AIAssistant
                 return string.Empty;
             }
 
-            if (Uri.TryCreate(relativePath, UriKind.Absolute, out var absoluteUri))
+            if (!relativePath.StartsWith('/') && Uri.TryCreate(relativePath, UriKind.Absolute, out var absoluteUri))
             {
                 return absoluteUri.ToString();
             }

@@ -32,12 +32,18 @@ public class ImageAndSeoTests(HostFixture host)
 
         var variations = await PostJson(client, "/ImageApi/Variations", Request(url, "brighter"));
         Assert.Equal(2, variations.GetProperty("assets").GetArrayLength());
+        // The same image named by a host that is neither the site nor the AI service is not fetched.
+        var elsewhere = await client.PostAsJsonAsync("/ImageApi/Variations", Request(url.Replace("127.0.0.1", "localhost")));
+        Assert.Equal(HttpStatusCode.InternalServerError, elsewhere.StatusCode);
 
         var response = await client.PostAsJsonAsync("/ImageApi/Fetch", new { path = url, name = "Red house. By a lake", contentId = About.ContentLink.ID.ToString(), language = "en" });
         var image = Loader.Get<ExampleHost.ImageFile>(new ContentReference(int.Parse(await response.Content.ReadAsStringAsync())));
         Assert.Equal("Red house.png", image.Name);
         Assert.Equal("AI Assistant", Loader.Get<IContent>(image.ParentLink).Name);
         Assert.StartsWith("A 64x64 image, mostly", image.AltText);
+
+        var html = await client.PostAsJsonAsync("/ImageApi/FetchImage", new { path = url, name = "Red \"house\" <b>. By a lake", contentId = About.ContentLink.ID.ToString(), propName = "MainBody", language = "en" });
+        Assert.Contains("alt=\"Red &quot;house&quot; &lt;b&gt;. By a lake\"", await html.Content.ReadAsStringAsync());
     }
 
     [Fact]
@@ -161,6 +167,8 @@ public class ImageAndSeoTests(HostFixture host)
         Assert.Contains("site_not_found", await missing.Content.ReadAsStringAsync());
         var mapping = JsonDocument.Parse(await client.GetStringAsync($"{Seo}/field-mapping?contentType=ExampleHost.SitePage")).RootElement;
         Assert.Equal("MetaTitle", mapping.GetProperty("fields").GetProperty("title").GetString());
+        var fields = host.Factory.Services.GetRequiredService<ISeoFieldResolver>().Resolve(typeof(ExampleHost.SitePage));
+        Assert.Equal("Plain teaser", fields.GetEffectiveValue(new ExampleHost.SitePage { MetaDescription = "<p>&nbsp;</p>", Teaser = "Plain <b>teaser</b>" }, SeoFieldType.Description));
     }
 
     [Fact]

@@ -25,6 +25,11 @@ internal class HelperService
 
     internal static readonly string DefaultApiUrl = "https://assistant-api.example";
 
+    /// <summary>
+    /// One connection pool for the clients that controllers create per request, so their sockets are reused.
+    /// </summary>
+    internal static readonly HttpMessageHandler SharedHandler = new SocketsHttpHandler();
+
     internal const string ShortcutMissingInput = "The input field is empty";
     internal const string ShortcutMissingInputRTE = "Please highlight the text that you would like the AI to process";
     internal const string ShortcutNotApplicable = "This shortcut can only be used in the rich text editor";

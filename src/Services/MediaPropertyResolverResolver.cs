@@ -30,9 +30,9 @@ public class MediaPropertyResolverResolver : IMediaPropertyResolverResolver
             mediaData.Name = GetOnlyFirstMeaning(inputData.Name) + extension;
 
 
-            // Names over 220 characters keep their first 220 characters, then the extension is
-            // appended.
-            if (mediaData.Name.Length > 220) mediaData.Name = mediaData.Name.Substring(0, 220) + extension;
+            // Names over 220 characters keep the first 220 characters of the name before the
+            // extension, then the extension is appended.
+            if (mediaData.Name.Length > 220) mediaData.Name = mediaData.Name.Substring(0, Math.Min(220, mediaData.Name.Length - extension.Length)) + extension;
         }
 
         return mediaData;

@@ -270,8 +270,8 @@ public sealed class SeoContentService
         // The versionless reference gives the public URL. The result is empty when the page has no
         // URL.
         var path = _urlResolver.GetUrl(pageReferenceWithoutVersion, page.Language.Name) ?? string.Empty;
-        // CanPublish below is false only for 'never_published', which matches the check that
-        // Publish enforces.
+        // CanPublish below is false for 'never_published' and for the published version itself,
+        // which matches the checks that Publish enforces.
         var status = GetPublicationStatus(page);
 
         return new SeoPageDetails
@@ -284,7 +284,7 @@ public sealed class SeoContentService
             Path = path,
             Breadcrumb = GetBreadcrumb(page),
             PublicationStatus = status,
-            CanPublish = status != "never_published",
+            CanPublish = status != "never_published" && page.Status != VersionStatus.Published,
             PreviewUrl = GetPreviewUrl(page),
             EditUrl = GetEditUrl(page.ContentLink.ID, page.Language.Name),
             RevisionToken = revisionToken,

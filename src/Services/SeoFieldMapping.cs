@@ -139,7 +139,8 @@ public sealed class SeoFieldMapping
             return null;
         }
 
-        var value = (string)property.GetValue(page);
+        var value = property.GetValue(page) is XhtmlString xhtml ? PlainText(xhtml.ToHtmlString()) : (string)property.GetValue(page);
+        if (value != null && (value.Contains('<') || value.Contains('&'))) value = PlainText(value);
         return string.IsNullOrWhiteSpace(value) ? ReadFallback(page, field).Value : value;
     }
 }

@@ -1,7 +1,7 @@
 /*
  * Persists instructions as JSON strings in a dynamic data store, keyed by an Id derived from each
- * instruction's Name. Save recomputes that Id and overwrites any row with the same Id. GetById and
- * Delete match the Id ignoring case. Each operation loads all rows and deserializes them to
+ * instruction's Name. Save recomputes that Id and overwrites any row with the same Id. Save, GetById
+ * and Delete match the Id ignoring case. Each operation loads all rows and deserializes them to
  * search. The store comes from a factory delegate, so the internal constructor can supply a
  * different one.
  */
@@ -59,9 +59,8 @@ public class InstructionStore
             .ToList()
             .FirstOrDefault(instructionEntity => {
                 var x = JsonSerializer.Deserialize<InstructionsDTO>(instructionEntity.Data, JsonOptions);
-                // Here Ids compare with ordinal, case-sensitive equality, while GetById and Delete
-                // ignore case.
-                return x?.Id == dto.Id;
+                // Ids ignore case here too, as in GetById and Delete.
+                return string.Equals(x?.Id, dto.Id, StringComparison.OrdinalIgnoreCase);
             });
 
         var saveEntity = existing ?? new InstructionEntity();
