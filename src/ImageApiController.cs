@@ -93,6 +93,7 @@ namespace Talrinix.Optimizely.AIAssistant
 
             try
             {
+                if (!IsImageHostAllowed(assetsChosen.Path)) throw new Exception("Could not download image");
                 var result = await assetService.AddAssetAsync(new ContentReference(assetsChosen.ContentId), assetsChosen);
                 logger.Information($"FetchCF: return id: {result.ID}");
                 return Content(result.ID.ToString() ?? "");
@@ -118,6 +119,7 @@ namespace Talrinix.Optimizely.AIAssistant
 
             try
             {
+                if (!IsImageHostAllowed(assetsChosen.Path)) throw new Exception("Could not download image");
                 var result = await assetService.AddAssetAsync(new ContentReference(assetsChosen.ContentId), assetsChosen);
                 logger.Information($"FetchCR: return id: {result.ID}");
 
@@ -331,9 +333,7 @@ namespace Talrinix.Optimizely.AIAssistant
                 }   
             }
 
-            // Only images on this site or at the AI service are fetched.
-            var host = new Uri(url).Authority;
-            if (host != this.client.BaseAddress!.Authority && host != EPiServer.Web.SiteDefinition.Current.SiteUrl.Authority && host != httpContextAccessor?.HttpContext?.Request.Host.Value)
+            if (!IsImageHostAllowed(url))
             {
                 throw new Exception("Could not download image");
             }
@@ -346,6 +346,13 @@ namespace Talrinix.Optimizely.AIAssistant
                 throw new Exception("Could not download image");
             }
             return Convert.ToBase64String(await response.Content.ReadAsByteArrayAsync());
+        }
+
+        // Only images on this site or at the AI service are fetched.
+        private bool IsImageHostAllowed(string url)
+        {
+            var host = new Uri(url).Authority;
+            return host == client.BaseAddress!.Authority || host == EPiServer.Web.SiteDefinition.Current.SiteUrl.Authority || host == httpContextAccessor?.HttpContext?.Request.Host.Value;
         }
 
         private string GetExternalAbsoluteUrl(ContentReference contentReference, string domain)

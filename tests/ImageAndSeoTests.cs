@@ -33,8 +33,9 @@ public class ImageAndSeoTests(HostFixture host)
         var variations = await PostJson(client, "/ImageApi/Variations", Request(url, "brighter"));
         Assert.Equal(2, variations.GetProperty("assets").GetArrayLength());
         // The same image named by a host that is neither the site nor the AI service is not fetched.
-        var elsewhere = await client.PostAsJsonAsync("/ImageApi/Variations", Request(url.Replace("127.0.0.1", "localhost")));
-        Assert.Equal(HttpStatusCode.InternalServerError, elsewhere.StatusCode);
+        var elsewhere = url.Replace("127.0.0.1", "localhost");
+        Assert.Equal(HttpStatusCode.InternalServerError, (await client.PostAsJsonAsync("/ImageApi/Variations", Request(elsewhere))).StatusCode);
+        Assert.Equal(HttpStatusCode.InternalServerError, (await client.PostAsJsonAsync("/ImageApi/Fetch", new { path = elsewhere, name = "Red house", contentId = About.ContentLink.ID.ToString(), language = "en" })).StatusCode);
 
         var response = await client.PostAsJsonAsync("/ImageApi/Fetch", new { path = url, name = "Red house. By a lake", contentId = About.ContentLink.ID.ToString(), language = "en" });
         var image = Loader.Get<ExampleHost.ImageFile>(new ContentReference(int.Parse(await response.Content.ReadAsStringAsync())));
