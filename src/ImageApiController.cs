@@ -339,7 +339,6 @@ namespace Talrinix.Optimizely.AIAssistant
             }
 
             using var httpRequest = new HttpRequestMessage(HttpMethod.Get, url);
-            var client = new HttpClient(HelperService.SharedHandler, false);
             using var response = await client.SendAsync(httpRequest);
             if (!response.IsSuccessStatusCode)
             {

@@ -56,15 +56,7 @@ public sealed class SeoFieldMapping
         {
             foreach (var candidate in candidates)
             {
-                // XhtmlString values, and strings containing '<' or '&', are reduced to text, and
-                // any other type is ignored. For example, '<p>Hi</p>' yields 'Hi'.
-                var value = candidate.GetValue(page) switch
-                {
-                    XhtmlString xhtml => PlainText(xhtml.ToHtmlString()),
-                    string text when text.Contains('<') || text.Contains('&') => PlainText(text),
-                    string text => text,
-                    _ => null
-                };
+                var value = TextOf(candidate.GetValue(page));
                 if (!string.IsNullOrWhiteSpace(value))
                 {
                     return (candidate.Name, value);
@@ -74,6 +66,16 @@ public sealed class SeoFieldMapping
 
         return (null, null);
     }
+
+    // XhtmlString values, and strings containing '<' or '&', are reduced to text, and any other
+    // type is ignored. For example, '<p>Hi</p>' yields 'Hi'.
+    private static string TextOf(object value) => value switch
+    {
+        XhtmlString xhtml => PlainText(xhtml.ToHtmlString()),
+        string text when text.Contains('<') || text.Contains('&') => PlainText(text),
+        string text => text,
+        _ => null
+    };
 
     // HTML-to-text using the CMS HTML parser: drops script/style subtrees and turns
     // block boundaries into spaces.
@@ -139,8 +141,7 @@ public sealed class SeoFieldMapping
             return null;
         }
 
-        var value = property.GetValue(page) is XhtmlString xhtml ? PlainText(xhtml.ToHtmlString()) : (string)property.GetValue(page);
-        if (value != null && (value.Contains('<') || value.Contains('&'))) value = PlainText(value);
+        var value = TextOf(property.GetValue(page));
         return string.IsNullOrWhiteSpace(value) ? ReadFallback(page, field).Value : value;
     }
 }
