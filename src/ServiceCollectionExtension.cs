@@ -114,7 +114,7 @@ public static class ServiceCollectionExtension
                 var adminRoles = new[] { "AIEditors", "WebAdmins" };
                 
                 // Policy for AI admin access
-                options.AddPolicy("AIAssistantAdminAccess", policy =>
+                options.AddPolicy(AIAssistantPolicies.AdminAccess, policy =>
                 {
                     // RequireRole with an array is satisfied by membership in any one of the
                     // listed roles.
@@ -123,7 +123,7 @@ public static class ServiceCollectionExtension
                 });
                 
                 // Policy for SEO manager access - at least one of these roles is required
-                options.AddPolicy("SEOManagerAccess", policy =>
+                options.AddPolicy(AIAssistantPolicies.SeoManagerAccess, policy =>
                 {
                     // When EnableSeoManager is false this policy denies everyone, admins included.
                     // Blank role names are ignored, and a null SEOManagerAccessRoles counts as no
@@ -138,7 +138,7 @@ public static class ServiceCollectionExtension
                 });
                 
                 // Policy for AI Assistant at menu level (dashboard & content assistant)
-                options.AddPolicy("AIAssistantMenuAccess", policy =>
+                options.AddPolicy(AIAssistantPolicies.MenuAccess, policy =>
                 {
                     // Admin roles pass here regardless of the SEO switch. Configured SEO roles
                     // pass only while EnableSeoManager is true. Example: a user whose only role is

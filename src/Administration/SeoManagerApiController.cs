@@ -34,7 +34,7 @@ namespace Talrinix.Optimizely.AIAssistant.Administration;
 /// </summary>
 [ApiController]
 [Route("api/aiassistant/seo-manager")]
-[Authorize(Policy = "SEOManagerAccess")]
+[Authorize(Policy = AIAssistantPolicies.SeoManagerAccess)]
 public sealed class SeoManagerApiController : ControllerBase
 {
     /// <summary>

@@ -47,7 +47,7 @@ namespace Talrinix.Optimizely.AIAssistant.Menus
             // request context, the menu gets no entry.
             if (httpContext is null
                 || !this.authorizationService
-                    .AuthorizeAsync(httpContext.User, "SEOManagerAccess")
+                    .AuthorizeAsync(httpContext.User, AIAssistantPolicies.SeoManagerAccess)
                     .GetAwaiter().GetResult().Succeeded)
             {
                 return menuItems;

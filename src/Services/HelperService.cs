@@ -7,6 +7,7 @@ using System.Text.Json;
 using System.Text.RegularExpressions;
 using Talrinix.Optimizely.AIAssistant.Extensions;
 using Talrinix.Optimizely.AIAssistant.Models;
+using Talrinix.Optimizely.AIAssistant.Shortcuts;
 using EPiServer;
 using EPiServer.Core;
 using EPiServer.DataAbstraction;
@@ -264,7 +265,7 @@ internal class HelperService
             }
         }
         // append the language name to the end of the string to display it in the language menu and handle the shortcut action
-        if (prompt.Name == "Translate")
+        if (prompt.Name == TranslatePromptShortcut.GetName)
         {
             return $"{prompt.Name}|{currentLang.EnglishName}";
         }
