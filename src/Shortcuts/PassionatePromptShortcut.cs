@@ -1,5 +1,6 @@
 using EPiServer.Core;
 using System.Globalization;
+using Talrinix.Optimizely.AIAssistant.Services;
 
 namespace Talrinix.Optimizely.AIAssistant.Shortcuts;
 
@@ -25,9 +26,7 @@ public class PassionatePromptShortcut : IPromptShortcut
         // Null or empty input throws NoInputException.
         if (string.IsNullOrEmpty(textContent))
         {
-            EmptyMessage = isRichTextEditor
-                ? "Please highlight the text that you would like the AI to process"
-                : "The input field is empty";
+            EmptyMessage = isRichTextEditor ? HelperService.ShortcutMissingInputRTE : HelperService.ShortcutMissingInput;
             throw new NoInputException(EmptyMessage);
         }
         // Adds the PASSIONATE task tag in front of the raw text.

@@ -1,5 +1,6 @@
 using EPiServer.Core;
 using System.Globalization;
+using Talrinix.Optimizely.AIAssistant.Services;
 
 namespace Talrinix.Optimizely.AIAssistant.Shortcuts;
 
@@ -25,9 +26,7 @@ public class SalesPromptShortcut : IPromptShortcut
         // Null or empty input throws with a message fitting the editor type.
         if (string.IsNullOrEmpty(textContent))
         {
-            EmptyMessage = isRichTextEditor
-                ? "Please highlight the text that you would like the AI to process"
-                : "The input field is empty";
+            EmptyMessage = isRichTextEditor ? HelperService.ShortcutMissingInputRTE : HelperService.ShortcutMissingInput;
             throw new NoInputException(EmptyMessage);
         }
         // Adds the SALES task tag in front of the raw text.

@@ -1,4 +1,5 @@
 using System.Globalization;
+using Talrinix.Optimizely.AIAssistant.Services;
 using Talrinix.Optimizely.AIAssistant.Personas;
 using EPiServer.Core;
 
@@ -32,9 +33,7 @@ public class SimplisticPromptShortcut : IPromptShortcut
         if (string.IsNullOrEmpty(textContent))
         {
             // Rich-text users are asked to highlight text; other inputs are called empty.
-            EmptyMessage = isRichTextEditor
-                ? "Please highlight the text that you would like the AI to process"
-                : "The input field is empty";
+            EmptyMessage = isRichTextEditor ? HelperService.ShortcutMissingInputRTE : HelperService.ShortcutMissingInput;
             // The caller shows the message of this exception.
             throw new NoInputException(EmptyMessage);
         }
