@@ -17,13 +17,13 @@ public class AIStringTextAreaEditorDescriptor : StringEditorDescriptor
 {
     public override void ModifyMetadata(ExtendedMetadata metadata, IEnumerable<Attribute> attributes)
     {
-        var attrubutesList = attributes.ToList();
+        var attributesList = attributes.ToList();
         IAssistantSettings settings = EPiServer.ServiceLocation.ServiceLocator.Current.GetInstance<IAssistantSettings>();
         var configuration = EPiServer.ServiceLocation.ServiceLocator.Current.GetInstance<IConfiguration>();
 
         // The client widget is chosen before base.ModifyMetadata runs, so the base class applies
         // whichever ClientEditingClass was set here.
-        if (EditorDescriptorHelper.ModifyMetadata(settings, metadata, attrubutesList, configuration))
+        if (EditorDescriptorHelper.ModifyMetadata(settings, metadata, attributesList, configuration))
         {
             ClientEditingClass = "aiassistant/editors/AiValidationTextarea";
             // Both AI descriptors share one client widget; this key tells it to render as a
@@ -33,7 +33,7 @@ public class AIStringTextAreaEditorDescriptor : StringEditorDescriptor
         else {
             ClientEditingClass = "epi/shell/widget/ValidationTextarea";
         }
-        base.ModifyMetadata(metadata, attrubutesList);     
+        base.ModifyMetadata(metadata, attributesList);     
     }
 }
 
@@ -45,11 +45,11 @@ public class AIStringInputEditorDescriptor : StringEditorDescriptor
 {
     public override void ModifyMetadata(ExtendedMetadata metadata, IEnumerable<Attribute> attributes)
     {
-        var attrubutesList = attributes.ToList();
+        var attributesList = attributes.ToList();
         IAssistantSettings settings = EPiServer.ServiceLocation.ServiceLocator.Current.GetInstance<IAssistantSettings>();
         var configuration = EPiServer.ServiceLocation.ServiceLocator.Current.GetInstance<IConfiguration>();
 
-        if (EditorDescriptorHelper.ModifyMetadata(settings, metadata, attrubutesList, configuration))
+        if (EditorDescriptorHelper.ModifyMetadata(settings, metadata, attributesList, configuration))
         {
             ClientEditingClass = "aiassistant/editors/AiValidationTextarea";
             // Same widget as the textarea case, told to render as a single-line input.
@@ -58,6 +58,6 @@ public class AIStringInputEditorDescriptor : StringEditorDescriptor
         else {
             ClientEditingClass = "dijit/form/ValidationTextBox";
         }
-        base.ModifyMetadata(metadata, attrubutesList);     
+        base.ModifyMetadata(metadata, attributesList);     
     }
 }

@@ -39,15 +39,15 @@ namespace Talrinix.Optimizely.AIAssistant
 
             try
             {
-                var isShortcuts = (GetConfiguration(attributesList, p => p.ShortcutsDisabled.ToString(), settings.DisableShortcuts.ToString())?.ToString() ?? "") == "True";
+                var shortcutsDisabled = (GetConfiguration(attributesList, p => p.ShortcutsDisabled.ToString(), settings.DisableShortcuts.ToString())?.ToString() ?? "") == "True";
 
                 var shortcutsStr = string.Empty;
 
-                if (!isShortcuts)
+                if (!shortcutsDisabled)
                 {
-                    var ControllerHost = metadata.Parent.Model as IContent;
+                    var content = metadata.Parent.Model as IContent;
 
-                    var curLang = HelperService.GetLanguage(ControllerHost);
+                    var curLang = HelperService.GetLanguage(content);
 
                     shortcutsStr = HelperService.GetShortcutsString(foundAIAssistantAttribute, new CultureInfo(curLang ?? "en"));
                 }
@@ -121,8 +121,8 @@ namespace Talrinix.Optimizely.AIAssistant
 
             if (isAutoSuggestSet)
             {
-                var autosugg = (ConfigurationRetrieve(attributesList, p => p.AutoSuggest.ToString())?.ToString() ?? "") == "True";
-                metadata.EditorConfiguration.Add("autosuggest", autosugg.ToString() ?? "");
+                var autoSuggest = (ConfigurationRetrieve(attributesList, p => p.AutoSuggest.ToString())?.ToString() ?? "") == "True";
+                metadata.EditorConfiguration.Add("autosuggest", autoSuggest.ToString() ?? "");
             }
             else
             {
@@ -132,12 +132,12 @@ namespace Talrinix.Optimizely.AIAssistant
 
         private static void SetMinimalModeValue(ExtendedMetadata metadata, List<Attribute> attributesList, IAssistantSettings settings)
         {
-            var isMinimalModSet = (ConfigurationRetrieve(attributesList, p => p.IsMinimalModeSet.ToString())?.ToString() ?? "") == "True";
+            var isMinimalModeSet = (ConfigurationRetrieve(attributesList, p => p.IsMinimalModeSet.ToString())?.ToString() ?? "") == "True";
 
-            if (isMinimalModSet)
+            if (isMinimalModeSet)
             {
-                var minimalmode = (ConfigurationRetrieve(attributesList, p => p.MinimalMode.ToString())?.ToString() ?? "") == "True";
-                metadata.EditorConfiguration.Add("minimalmode", minimalmode.ToString() ?? "");
+                var minimalMode = (ConfigurationRetrieve(attributesList, p => p.MinimalMode.ToString())?.ToString() ?? "") == "True";
+                metadata.EditorConfiguration.Add("minimalmode", minimalMode.ToString() ?? "");
             }
             else
             {
@@ -157,20 +157,20 @@ namespace Talrinix.Optimizely.AIAssistant
             return null;
         }
 
-        private static object GetConfiguration(IEnumerable<Attribute> att, Func<AIAssistantAttribute, object> selector, string defaultValue)
+        private static object GetConfiguration(IEnumerable<Attribute> attributes, Func<AIAssistantAttribute, object> selector, string defaultValue)
         {
-            var aiAt = ConfigurationRetrieve(att, selector);
-            return aiAt ?? defaultValue;
+            var value = ConfigurationRetrieve(attributes, selector);
+            return value ?? defaultValue;
         }
 
-        public static object? ConfigurationRetrieve(IEnumerable<Attribute> att, Func<AIAssistantAttribute, object> selector)
+        public static object? ConfigurationRetrieve(IEnumerable<Attribute> attributes, Func<AIAssistantAttribute, object> selector)
         {
-            return att.OfType<AIAssistantAttribute>().Select(selector).FirstOrDefault();
+            return attributes.OfType<AIAssistantAttribute>().Select(selector).FirstOrDefault();
         }
 
-        public static object[]? GetConfigurationArr(IEnumerable<Attribute> att, Func<AIAssistantAttribute, object[]> selector)
+        public static object[]? GetConfigurationArr(IEnumerable<Attribute> attributes, Func<AIAssistantAttribute, object[]> selector)
         {
-            return att.OfType<AIAssistantAttribute>().Select(selector).FirstOrDefault();
+            return attributes.OfType<AIAssistantAttribute>().Select(selector).FirstOrDefault();
         }
     }
 }

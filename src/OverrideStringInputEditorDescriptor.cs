@@ -15,14 +15,14 @@ public class OverrideStringInputEditorDescriptor : StringEditorDescriptor
 {
     public override void ModifyMetadata(ExtendedMetadata metadata, IEnumerable<Attribute> attributes)
     {
-        var attrubutesList = attributes.ToList();
+        var attributesList = attributes.ToList();
 
         IAssistantSettings settings = EPiServer.ServiceLocation.ServiceLocator.Current.GetInstance<IAssistantSettings>();
         var configuration = EPiServer.ServiceLocation.ServiceLocator.Current.GetInstance<IConfiguration>();
 
         // When the helper returns false, the stock ValidationTextBox is kept so ordinary inputs
         // behave as before.
-        if (EditorDescriptorHelper.ModifyMetadata(settings, metadata, attrubutesList, configuration))
+        if (EditorDescriptorHelper.ModifyMetadata(settings, metadata, attributesList, configuration))
         {
             ClientEditingClass = "aiassistant/editors/AiValidationTextarea";
             metadata.EditorConfiguration["inputtype"] = "input";
@@ -30,6 +30,6 @@ public class OverrideStringInputEditorDescriptor : StringEditorDescriptor
         else {
             ClientEditingClass = "dijit/form/ValidationTextBox";
         }
-        base.ModifyMetadata(metadata, attrubutesList);     
+        base.ModifyMetadata(metadata, attributesList);     
     }
 }

@@ -15,14 +15,14 @@ public class OverrideStringTextAreaEditorDescriptor : StringEditorDescriptor
 {
     public override void ModifyMetadata(ExtendedMetadata metadata, IEnumerable<Attribute> attributes)
     {
-        var attrubutesList = attributes.ToList();
+        var attributesList = attributes.ToList();
 
         IAssistantSettings settings = EPiServer.ServiceLocation.ServiceLocator.Current.GetInstance<IAssistantSettings>();
         var configuration = EPiServer.ServiceLocation.ServiceLocator.Current.GetInstance<IConfiguration>();
 
         // Falls back to the stock textarea when the helper returns false, so turning on the global
         // override keeps non-AI textareas working.
-        if (EditorDescriptorHelper.ModifyMetadata(settings, metadata, attrubutesList, configuration))
+        if (EditorDescriptorHelper.ModifyMetadata(settings, metadata, attributesList, configuration))
         {
             ClientEditingClass = "aiassistant/editors/AiValidationTextarea";
             metadata.EditorConfiguration["inputtype"] = "textarea";
@@ -30,6 +30,6 @@ public class OverrideStringTextAreaEditorDescriptor : StringEditorDescriptor
         else {
             ClientEditingClass = "epi/shell/widget/ValidationTextarea";
         }
-        base.ModifyMetadata(metadata, attrubutesList);     
+        base.ModifyMetadata(metadata, attributesList);     
     }
 }
