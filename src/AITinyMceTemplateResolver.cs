@@ -32,7 +32,7 @@ public class AITinyMceTemplateResolver : IAITinyMceTemplateResolver
             return "Content type not valid";
         }
 
-        string querystringString = null;
+        string queryString = null;
         string widthString = null;
         // With a null width the comparison is false, so no width attribute is written.
         if (width > 0)
@@ -44,8 +44,8 @@ public class AITinyMceTemplateResolver : IAITinyMceTemplateResolver
         {
             // The version is dropped so the attributes come from the content item itself,
             // whichever version is being edited.
-            var referecence = new ContentReference(insertingToContentReference).ToReferenceWithoutVersion();
-            if (_contentLoader.TryGet<IContent>(referecence, out var content))
+            var reference = new ContentReference(insertingToContentReference).ToReferenceWithoutVersion();
+            if (_contentLoader.TryGet<IContent>(reference, out var content))
             {
                 var attributes = HelperService.GetPropertyAttributes(content, propname);
                 if (attributes != null)
@@ -54,7 +54,7 @@ public class AITinyMceTemplateResolver : IAITinyMceTemplateResolver
                     // is not replaced; only the query string is added.
                     if (!string.IsNullOrEmpty(attributes.QueryParameters))
                     {
-                        querystringString = "?" + attributes.QueryParameters;
+                        queryString = "?" + attributes.QueryParameters;
                     }
                     else if (attributes.ImageWidth > 0)
                     {
@@ -70,21 +70,21 @@ public class AITinyMceTemplateResolver : IAITinyMceTemplateResolver
             var altText = mediaContent.Name;
             // Later lookups overwrite earlier ones, so the order of precedence is Description,
             // then AltText, then AlternateText, then the media Name.
-            if (mediaContent.Property.TryGetPropertyValue<string>("AlternateText", out var alttextProp))
+            if (mediaContent.Property.TryGetPropertyValue<string>("AlternateText", out var alternateTextProp))
             {
-                altText = alttextProp;
+                altText = alternateTextProp;
             }
-            if (mediaContent.Property.TryGetPropertyValue<string>("AltText", out var alttextProp2))
+            if (mediaContent.Property.TryGetPropertyValue<string>("AltText", out var altTextProp))
             {
-                altText = alttextProp2;
+                altText = altTextProp;
             }
-            if (mediaContent.Property.TryGetPropertyValue<string>("Description", out var alttextProp3))
+            if (mediaContent.Property.TryGetPropertyValue<string>("Description", out var descriptionProp))
             {
-                altText = alttextProp3;
+                altText = descriptionProp;
             }
-            // The query string is appended as is; a querystringString of "?width=100" gives
+            // The query string is appended as is; a queryString of "?width=100" gives
             // "/img.png?width=100". Both attributes are HTML-encoded.
-            var imageUrl = _urlResolver.GetUrl(mediaContent.ContentLink) + querystringString;
+            var imageUrl = _urlResolver.GetUrl(mediaContent.ContentLink) + queryString;
             return $"<img src=\"{System.Net.WebUtility.HtmlEncode(imageUrl)}\"{widthString} class=\"ai-img\" alt=\"{System.Net.WebUtility.HtmlEncode(altText)}\"/>";
         }
 

@@ -49,14 +49,14 @@ namespace Talrinix.Optimizely.AIAssistant
             this.aiTinyMceTemplateResolver = aiTinyMceTemplateResolver;
             this.httpContextAccessor = httpContextAccessor;
 
-            var baseAdress = configuration["Talrinix:AIAssistant:ApiUrl"];
+            var baseAddress = configuration["Talrinix:AIAssistant:ApiUrl"];
 
-            if (string.IsNullOrEmpty(baseAdress))
+            if (string.IsNullOrEmpty(baseAddress))
             {
-                baseAdress = HelperService.DefaultApiUrl;
+                baseAddress = HelperService.DefaultApiUrl;
             }
 
-            client = new HttpClient(HelperService.SharedHandler, false) { BaseAddress = new Uri(baseAdress) };
+            client = new HttpClient(HelperService.SharedHandler, false) { BaseAddress = new Uri(baseAddress) };
         }
 
         /// <summary>
@@ -107,7 +107,7 @@ namespace Talrinix.Optimizely.AIAssistant
         }
 
         /// <summary>
-        /// This method, Fetch, is an API endpoint for fetching an image and converting it into an HTML template.
+        /// This method, FetchImage, is an API endpoint for fetching an image and converting it into an HTML template.
         /// </summary>
         /// <param name="assetsChosen">The image request object that contains information about the image to be fetched.</param>
         /// <returns>The HTML template generated from the fetched image.</returns>
@@ -263,56 +263,56 @@ namespace Talrinix.Optimizely.AIAssistant
         [HttpPost]
         public async Task<IActionResult> Variations([FromBody] AiImagePluginRequest model)
         {
-            var AIAssistantAttribute = HelperService.GetAttribute(contentLoader, model.ContentId, new CultureInfo(model.Lang), model.PropName);
+            var currentAttr = HelperService.GetAttribute(contentLoader, model.ContentId, new CultureInfo(model.Lang), model.PropName);
             var siteUrl = EPiServer.Web.SiteDefinition.Current.SiteUrl.ToString();
             var siteModels = HelperService.GetSites(Thread.CurrentThread.CurrentCulture);
-            var aiModel = AIAssistantAttribute?.ImageModel ?? configuration["Talrinix:AIAssistant:ImageModel"] ?? "dall-e-3";
-            var imageStyle = AIAssistantAttribute?.ImageGenerationStyle ?? configuration["Talrinix:AIAssistant:ImageStyle"];
-            var OpenAIClientId = configuration["Talrinix:AIAssistant:ApiKeyImage"];
-            if (String.IsNullOrEmpty(OpenAIClientId))
+            var aiModel = currentAttr?.ImageModel ?? configuration["Talrinix:AIAssistant:ImageModel"] ?? "dall-e-3";
+            var imageStyle = currentAttr?.ImageGenerationStyle ?? configuration["Talrinix:AIAssistant:ImageStyle"];
+            var key = configuration["Talrinix:AIAssistant:ApiKeyImage"];
+            if (String.IsNullOrEmpty(key))
             {
-                OpenAIClientId = configuration["Talrinix:AIAssistant:ApiKey"];
+                key = configuration["Talrinix:AIAssistant:ApiKey"];
             }
-            var AccountName = configuration["Talrinix:AIAssistant:AccountName"];
+            var account = configuration["Talrinix:AIAssistant:AccountName"];
             var pluginVersion = typeof(ApiController).Assembly.GetName().Version?.ToString(4);
 
             var imageBase64String = await DownloadImageAndConvertToBase64Async(model.Text);
 
-            var resultEx = new AiImageVariationRequest
+            var resultToSend = new AiImageVariationRequest
             {
                 Base64Image = imageBase64String,
                 CorrelationId = model.CorrelationId,
-                Clientkey = OpenAIClientId,
+                Clientkey = key,
                 Model = aiModel,
                 ReferringUrl = siteUrl,
                 Sites = siteModels,
-                UserName = AccountName,
+                UserName = account,
                 PluginVersion = pluginVersion,
                 UI = model.UI,
                 Language = model.Lang,
-                ImageSize = AIAssistantAttribute?.ImageGenerationSize,
+                ImageSize = currentAttr?.ImageGenerationSize,
                 Prompt = model.Prompt
             };
 
-            var contentEx = new StringContent(JsonSerializer.Serialize(resultEx), Encoding.UTF8, "application/json");
-            var responseEx = await client.PostAsync("/api/AiImageVariations", contentEx);
-            var resultExTmp = await responseEx.Content.ReadAsStringAsync();
-            if (responseEx.IsSuccessStatusCode)
+            var content = new StringContent(JsonSerializer.Serialize(resultToSend), Encoding.UTF8, "application/json");
+            var response = await client.PostAsync("/api/AiImageVariations", content);
+            var result = await response.Content.ReadAsStringAsync();
+            if (response.IsSuccessStatusCode)
             {
                 try
                 {
-                    var imageResults = JsonSerializer.Deserialize<IEnumerable<ImageResult>>(resultExTmp);
+                    var imageResults = JsonSerializer.Deserialize<IEnumerable<ImageResult>>(result);
                     return StatusCode(200, new { prompt = model.Text, assets = imageResults });
                 }
                 catch
                 {
-                    return StatusCode(200, resultExTmp);
+                    return StatusCode(200, result);
                 }
             }
             else
             {
-                logger.Error(resultExTmp);
-                return StatusCode(400, resultExTmp);
+                logger.Error(result);
+                return StatusCode(400, result);
             }
         }
 
@@ -327,9 +327,9 @@ namespace Talrinix.Optimizely.AIAssistant
                 if (match.Success)
                 {
                     string domain = match.Groups[1].Value;
-                    string className = match.Groups[2].Value; // e.g. 187788
+                    string contentId = match.Groups[2].Value; // e.g. 187788
 
-                    url = GetExternalAbsoluteUrl(new ContentReference(className), domain);
+                    url = GetExternalAbsoluteUrl(new ContentReference(contentId), domain);
                 }   
             }
 
