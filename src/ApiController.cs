@@ -76,7 +76,7 @@ public class ApiController : Controller
         }
 
         IPromptShortcut? shortcutInstance = null;
-        var text4model = "";
+        var translateInstruction = "";
 
         try
         {
@@ -109,11 +109,11 @@ public class ApiController : Controller
                 translate = false
             });
         }
-        var _cleantext = HelperService.RemoveEncodedChars(HelperService.RemoveHtmlTags(text)).TrimStart();
+        var cleanText = HelperService.RemoveEncodedChars(HelperService.RemoveHtmlTags(text)).TrimStart();
 
         // An empty field or a bare #TRANSLATE marker, even inside HTML tags, switches to looking
         // for an existing translation of the same property.
-        if (string.IsNullOrWhiteSpace(text) || _cleantext == "#TRANSLATE" || _cleantext == "#[TRANSLATE]")
+        if (string.IsNullOrWhiteSpace(text) || cleanText == "#TRANSLATE" || cleanText == "#[TRANSLATE]")
         {
             if (!string.IsNullOrEmpty(contentId) && !string.IsNullOrEmpty(propname) && contentLoader.TryGet(new ContentReference(contentId), out IContent mastercontent))
             {
@@ -135,7 +135,7 @@ public class ApiController : Controller
                             }
                             if (!string.IsNullOrEmpty(value))
                             {
-                                text4model = $"translate from {culture.EnglishName} to {currentCulture.EnglishName}: \"{value}\"";
+                                translateInstruction = $"translate from {culture.EnglishName} to {currentCulture.EnglishName}: \"{value}\"";
                                 break;
                             }
 
@@ -143,7 +143,7 @@ public class ApiController : Controller
                     }
                 }
             }
-            if (string.IsNullOrEmpty(text4model))
+            if (string.IsNullOrEmpty(translateInstruction))
             {
                 // The shortcut's own empty message takes precedence over the generic prompt hint.
                 if (!string.IsNullOrEmpty(shortcutInstance?.EmptyMessage))
@@ -172,7 +172,7 @@ public class ApiController : Controller
             // marked with a leading "#".
             if (string.IsNullOrWhiteSpace(json.Prompt))
             {
-                text = "#" + text4model;
+                text = "#" + translateInstruction;
             }
         }
       
@@ -185,9 +185,9 @@ public class ApiController : Controller
         // The prompt gets the same placeholder substitution, but only when it is present.
         if (!string.IsNullOrWhiteSpace(json.Prompt))
         {
-            var placeholders2 = HelperService.FindPlaceHolders(json.Prompt);
-            placeholders2 = PopulateWithTextFromContent(placeholders2, contentId, currentCulture, propname, json.Prompt, json.IsHtml);
-            json.Prompt = ReplacePlaceHolders(placeholders2, json.Prompt);
+            var promptPlaceholders = HelperService.FindPlaceHolders(json.Prompt);
+            promptPlaceholders = PopulateWithTextFromContent(promptPlaceholders, contentId, currentCulture, propname, json.Prompt, json.IsHtml);
+            json.Prompt = ReplacePlaceHolders(promptPlaceholders, json.Prompt);
         }
 
         var referringUrl = SiteDefinition.Current.SiteUrl.ToString();
@@ -293,11 +293,11 @@ public class ApiController : Controller
         
         // The newest master-branch version decides the master language. If none is found, no
         // master culture is yielded.
-        var cv = versions.OrderByDescending(x => x.Saved).FirstOrDefault(version => version.IsMasterLanguageBranch);
-        if (!string.IsNullOrEmpty(cv?.LanguageBranch))
+        var masterVersion = versions.OrderByDescending(x => x.Saved).FirstOrDefault(version => version.IsMasterLanguageBranch);
+        if (!string.IsNullOrEmpty(masterVersion?.LanguageBranch))
         {
-            logger.Debug($"Found lang '{cv.LanguageBranch}' as master lang on '{content.Name}'");
-            yield return new CultureInfo(cv.LanguageBranch);
+            logger.Debug($"Found lang '{masterVersion.LanguageBranch}' as master lang on '{content.Name}'");
+            yield return new CultureInfo(masterVersion.LanguageBranch);
         }
 
         var othercultures = versions.GroupBy(l => l.LanguageBranch).Where(g => g.All(v => v.Status != VersionStatus.Published)).Select(v => v.Key);
@@ -344,7 +344,7 @@ public class ApiController : Controller
     /// Returns nothing when there are no placeholders or the content cannot be loaded in this
     /// culture. Pairs with null values are dropped.
     /// </summary>
-    private IEnumerable<KeyValuePair<string, string>> PopulateWithTextFromContent(IEnumerable<KeyValuePair<string, string>> propertiesToReplace, string contentid, CultureInfo currentCulture,string propname, string text, bool IsHtml = false)
+    private IEnumerable<KeyValuePair<string, string>> PopulateWithTextFromContent(IEnumerable<KeyValuePair<string, string>> propertiesToReplace, string contentid, CultureInfo currentCulture,string propname, string text, bool isHtml = false)
     {
         if (propertiesToReplace.Any() && contentLoader.TryGet(new ContentReference(contentid), currentCulture, out IContent currentContent))
         {
@@ -356,7 +356,7 @@ public class ApiController : Controller
                 // The "::" delimiters are removed to get the bare property name. For example,
                 // "::Heading::" becomes "Heading".
                 var placeholder = key.Replace("::", "");
-                var keyValuePair = GetPropertyFromContent(resolvers, key, placeholder, currentContent, currentCulture, propname, text, IsHtml);
+                var keyValuePair = GetPropertyFromContent(resolvers, key, placeholder, currentContent, currentCulture, propname, text, isHtml);
                 if (keyValuePair.Value != null)
                 {
                     yield return keyValuePair;
@@ -364,11 +364,11 @@ public class ApiController : Controller
             }
         }
     }
-    private KeyValuePair<string, string> GetPropertyFromContent(IEnumerable<IPlaceholderResolver> resolvers, string placeholder, string value, IContent currentContent, CultureInfo currentCulture, string currentPropname, string text, bool IsHtml)
+    private KeyValuePair<string, string> GetPropertyFromContent(IEnumerable<IPlaceholderResolver> resolvers, string placeholder, string value, IContent currentContent, CultureInfo currentCulture, string currentPropname, string text, bool isHtml)
     {
         foreach (var resolver in resolvers)
         {
-            var contentValue = resolver.ReplacePlaceholder(placeholder, value, currentContent, currentCulture, currentPropname, text, IsHtml);
+            var contentValue = resolver.ReplacePlaceholder(placeholder, value, currentContent, currentCulture, currentPropname, text, isHtml);
             if (!string.IsNullOrEmpty(contentValue))
             {
                 return new(placeholder, contentValue);
@@ -379,7 +379,7 @@ public class ApiController : Controller
         // the property by name.
         if (!value.Contains(":"))
         {
-            var contentValue = HelperService.GetContentFromObject(currentContent, value, IsHtml);
+            var contentValue = HelperService.GetContentFromObject(currentContent, value, isHtml);
             if (!string.IsNullOrEmpty(contentValue))
             {
                 return new(placeholder, contentValue);

@@ -297,7 +297,7 @@ public static class ServiceCollectionExtension
         string? configuredPath = null)
     {
         // If no path is passed, the hub maps here and the SignalRHubPath option is left untouched.
-        var defaultPath = "/talrinix-progresshub";
+        var hubPath = "/talrinix-progresshub";
         
         if (!string.IsNullOrWhiteSpace(configuredPath))
         {
@@ -306,9 +306,9 @@ public static class ServiceCollectionExtension
             // shared instance, so later readers of SignalRHubPath see the mapped path.
             var instance = EPiServer.ServiceLocation.ServiceLocator.Current.GetInstance<IOptions<AIAssistantOptions>>();
             instance.Value.SignalRHubPath = configuredPath;
-            defaultPath = configuredPath;
+            hubPath = configuredPath;
         }
-        return endpoints.MapHub<ProgressHub>(defaultPath);
+        return endpoints.MapHub<ProgressHub>(hubPath);
     }
     
     /// <summary>

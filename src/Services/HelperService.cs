@@ -141,13 +141,13 @@ internal class HelperService
         }
 
         var contentType = content.GetType();
-        var cmembers = contentType.GetMembers(BindingFlags.Public | BindingFlags.Instance);
-        foreach (var x in cmembers)
+        var members = contentType.GetMembers(BindingFlags.Public | BindingFlags.Instance);
+        foreach (var member in members)
         {
-            if (x.Name.ToLower() == propName.ToLower())
+            if (member.Name.ToLower() == propName.ToLower())
             {
-                var SidsAttributes = x.GetCustomAttributes<AIAssistantAttribute>();
-                foreach (var item in SidsAttributes)
+                var assistantAttributes = member.GetCustomAttributes<AIAssistantAttribute>();
+                foreach (var item in assistantAttributes)
                 {
                     if (item != null)
                     {
@@ -308,7 +308,7 @@ internal class HelperService
         }
     }
 
-    internal static string? GetContentFromObject(IContent currentContent, string propname, bool IsHtml)
+    internal static string? GetContentFromObject(IContent currentContent, string propname, bool isHtml)
     {
         // A property matches on either its translated display name or its code name, ignoring
         // case.
@@ -349,7 +349,7 @@ internal class HelperService
                 value = prop.Value as string ?? prop.Value?.ToString();
                 if (!string.IsNullOrEmpty(value))
                 {
-                    if (!IsHtml)
+                    if (!isHtml)
                     {
                         value = StripHtml(value);
                     }
@@ -379,18 +379,18 @@ internal class HelperService
         var contentList = new List<KeyValuePair<string, string?>>();
         // A member is included only when it carries both AIUseToAnalyzeContent and Display. Items
         // inside a content area are added recursively, each under the area's display name.
-        var cmembers = currentContent.GetType().GetMembers(BindingFlags.Public | BindingFlags.Instance);
-        foreach (var member in cmembers)
+        var members = currentContent.GetType().GetMembers(BindingFlags.Public | BindingFlags.Instance);
+        foreach (var member in members)
         {
-            var memberSettingaattr = member.GetCustomAttributes<AIUseToAnalyzeContentAttribute>();
-            if (memberSettingaattr.Any())
+            var analyzeAttributes = member.GetCustomAttributes<AIUseToAnalyzeContentAttribute>();
+            if (analyzeAttributes.Any())
             {
-                var memberAttr = member.GetCustomAttributes<DisplayAttribute>();
+                var displayAttributes = member.GetCustomAttributes<DisplayAttribute>();
                 string? value = currentContent.Property[member.Name]?.ToString();
 
-                if (memberAttr.Any())
+                if (displayAttributes.Any())
                 {
-                    var displayName = memberAttr.First()?.Name ?? member.Name;
+                    var displayName = displayAttributes.First()?.Name ?? member.Name;
 
                     if (currentContent.Property[member.Name].PropertyValueType.FullName == "EPiServer.Core.ContentArea")
                     {

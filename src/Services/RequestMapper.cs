@@ -31,7 +31,7 @@ namespace Talrinix.Optimizely.AIAssistant.Services
             string providerName,
             string aiModel,
             string aiVisionModel,
-            string ImageSize,
+            string imageSize,
             string imageStyle,
             string customJson,
             string source =  null)
@@ -61,7 +61,7 @@ namespace Talrinix.Optimizely.AIAssistant.Services
                 UI = ui,
                 Source = source,
                 Language = language,
-                ImageSize = ImageSize,
+                ImageSize = imageSize,
                 ImageStyle = imageStyle ?? options.ImageStyle,
                 CustomJson = customJson ?? options.CustomJson
             };
@@ -83,7 +83,7 @@ namespace Talrinix.Optimizely.AIAssistant.Services
             string aiModel = null,
             string aiVisionModel = null,
             string base64Image = null,
-            string ImageSize = null,
+            string imageSize = null,
             string imageStyle = null,
             string customJson = null,
             object json = null,
@@ -120,7 +120,7 @@ namespace Talrinix.Optimizely.AIAssistant.Services
                 UI = ui,
                 JSON = json,
                 Language = language,
-                ImageSize = ImageSize ?? "1792x1024",
+                ImageSize = imageSize ?? "1792x1024",
                 ImageStyle = imageStyle ?? options.ImageStyle,
                 CustomJson = customJson ?? options.CustomJson
             };
