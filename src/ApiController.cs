@@ -248,10 +248,6 @@ public class ApiController : Controller
             if (response.IsSuccessStatusCode)
             {
                 logger.Trace("AIAssistant: Result " + appDataJson);
-                if (shortcutInstance is IResultOption resultOption)
-                {
-                    var enabledInRichTextEditor = resultOption.EnabledInRichTextEditor;
-                }
                 return Content(appDataJson);
             }
             logger.Error("AIAssistant: Error " + appDataJson);
@@ -300,7 +296,6 @@ public class ApiController : Controller
             yield return new CultureInfo(masterVersion.LanguageBranch);
         }
 
-        var othercultures = versions.GroupBy(l => l.LanguageBranch).Where(g => g.All(v => v.Status != VersionStatus.Published)).Select(v => v.Key);
         // Distinct keeps the first occurrence, so non-master languages come out ordered by their
         // latest save.
         var filtercultures = versions.OrderByDescending(x => x.Saved).Where(version => !version.IsMasterLanguageBranch).Select(v => v.LanguageBranch).Distinct();

@@ -158,8 +158,7 @@ public sealed class SeoManagerApiController : ControllerBase
             return displayName;
         }
 
-        var localizedName = contentType.LocalizedName;
-        return localizedName;
+        return contentType.LocalizedName;
     }
 
     /// <summary>

@@ -55,8 +55,6 @@ internal class HelperService
     /// </summary>
     internal static List<SiteModel> GetSites(System.Globalization.CultureInfo currentCulture)
     {
-        var currentsite = SiteDefinition.Current.SiteUrl.ToString();
-
         var hosts = SiteDefinition.Current
                         .GetHosts(currentCulture, true)
                         .Where(h => h.Name != "*")

@@ -204,9 +204,7 @@ internal static class McpToolScanner
 
             if (prop is { CanRead: true })
             {
-                var value = prop.GetValue(attribute) as string;
-
-                return value;
+                return prop.GetValue(attribute) as string;
             }
         }
         catch

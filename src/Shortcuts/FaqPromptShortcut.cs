@@ -1,7 +1,7 @@
 /*
  * Builds a fixed prompt asking for an accessible HTML FAQ section drawn from the page, and is
- * allowed only in the rich-text editor. The page is first turned into a JSON string through
- * HelperService. The selected text is never read, so an empty selection is accepted.
+ * allowed only in the rich-text editor. The page reaches the AI service through the ::this::
+ * placeholder. The selected text is never read, so an empty selection is accepted.
  */
 using System.Globalization;
 using Talrinix.Optimizely.AIAssistant.Services;
@@ -27,8 +27,6 @@ public class FaqPromptShortcut : IPromptShortcut
             throw new NoInputException(EmptyMessage);
         }
 
-        // HelperService returns the page data as a string. The result is held in a local variable.
-        var currentContentJson = HelperService.GetContentFromObject(currentContent);
         // The string is verbatim and interpolated but contains no {…} holes, so "::this::" and all
         // the numbered instructions reach the caller exactly as written.
         var promptInput =
